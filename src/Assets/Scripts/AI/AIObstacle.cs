@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class AIObstacle : MonoBehaviour 
+{
+	void Start ()
+	{
+		
+	}
+	
+	void Update ()
+	{
+		
+	}
+}
