@@ -157,6 +157,26 @@ public class CopAI : MonoBehaviour
         bump = true;
     }
 
+    private void OnCollisionEnter(Collision collision) {
+        if (collision.gameObject.tag == "Player") {
+            GameManager.Instance.GameOver();
+        }
+        else if (collision.gameObject.GetComponent<CopAI>()) {
+            GameManager.Instance.CarCrash();
+            GameManager.Instance.Explode(transform.position);
+            Bump();
+        }
+        else if (collision.gameObject.GetComponent<RemoveAnim>()) {
+            collision.gameObject.GetComponent<RemoveAnim>().GotHit();
+        }
+    }
+
+    private void OnTriggerEnter(Collider other) {
+        if (other.GetComponent<CarCtrl>()) {
+            other.GetComponent<CarCtrl>().Boost();
+        }
+    }
+
     private void BrakeLights(bool status){
         for(int i = 0; i < brakeLights.Length; i++){
             brakeLights[i].enabled = status;

@@ -9,5 +9,14 @@ public class DebugShop : MonoBehaviour
 
     private void OnGUI()
     {
+        string[] labels = { "Buy consumable", "Remove ads", "Buy subscription", "Restore purchases" };
+        System.Action[] calls = { myPurchase.BuyConsumable, myPurchase.BuyNonConsumable, myPurchase.BuySubscription, myPurchase.RestorePurchases };
+        for (int i = 0; i < labels.Length; i++)
+        {
+            if (GUI.Button(new Rect(padding, padding + i * (buttonHeight + padding), buttonWidth, buttonHeight), labels[i]))
+            {
+                calls[i]();
+            }
+        }
     }
 }

@@ -203,6 +203,11 @@ public class CarCtrl : MonoBehaviour
         turbo = 1.3f;
     }
 
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (collision.gameObject.GetComponent<RemoveAnim>()) collision.gameObject.GetComponent<RemoveAnim>().GotHit();
+    }
+
     public bool Handbrake()
     {
         if (Input.touchCount == 2 || Input.GetKey(KeyCode.Space)) return true;
