@@ -94,7 +94,7 @@ namespace UnityEngine
             Time.time += Time.frameDelta;
             Time.timeSinceLevelLoad += Time.frameDelta;
             Time.frameCount++;
-            foreach (MonoBehaviour mb in Live())
+            foreach (MonoBehaviour mb in Enabled<MonoBehaviour>())
             {
                 if (!mb.started)
                 {
@@ -133,24 +133,25 @@ namespace UnityEngine
             if (sceneToLoad != null) Load(sceneToLoad);
         }
 
-        static List<MonoBehaviour> Live()
+        // the enabled components of a type on the active objects
+        internal static List<T> Enabled<T>() where T : Behaviour
         {
-            List<MonoBehaviour> live = new List<MonoBehaviour>();
+            List<T> found = new List<T>();
             foreach (GameObject go in objects)
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                 {
-                    if (c is MonoBehaviour mb && mb.enabled) live.Add(mb);
+                    if (c is T b && b.enabled) found.Add(b);
                 }
             }
-            return live;
+            return found;
         }
 
         // a message to every active behaviour that has started
         public static void Broadcast(string message, object arg)
         {
-            foreach (MonoBehaviour mb in Live())
+            foreach (MonoBehaviour mb in Enabled<MonoBehaviour>())
             {
                 if (mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, message, arg);
             }
@@ -366,24 +367,10 @@ namespace UnityEngine
             return value;
         }
 
-        internal static List<BoxCollider> Colliders()
-        {
-            List<BoxCollider> colliders = new List<BoxCollider>();
-            foreach (GameObject go in objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go.components)
-                {
-                    if (c is BoxCollider b && b.enabled) colliders.Add(b);
-                }
-            }
-            return colliders;
-        }
-
         // rigidbodies move by their velocities, fall, rest on the static colliders and slow down there
         static void PhysicsStep(float dt)
         {
-            List<BoxCollider> colliders = Colliders();
+            List<BoxCollider> colliders = Enabled<BoxCollider>();
             int n = colliders.Count;
             Vector3[] min = new Vector3[n], max = new Vector3[n];
             Rigidbody[] bodies = new Rigidbody[n];

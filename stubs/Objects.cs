@@ -18,7 +18,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static void Destroy(Object obj) => Engine.toDestroy.Add(obj);
         public static void DontDestroyOnLoad(Object obj) => ((obj as Component)?.gameObject ?? (GameObject)obj).transform.root.gameObject.persistent = true;

@@ -252,7 +252,7 @@ public class JobTests : IDisposable
         StartWithoutChase();
         Run("wait 1", "hold D 1");
         Assert.True(Active("skidmark_") > 20);
-        Run("wait 4.5");
+        Run("wait 2.5");
         Assert.Equal(0, Active("skidmark_"));
     }
 
@@ -312,7 +312,8 @@ public class JobTests : IDisposable
         StartWithoutChase();
         Run("wait 30.1", "click GameManager.GameOver", "wait 1.3", "click GameManager.ShowLeaderboards");
         Assert.Contains("ReportAchievementProgress ACHIEVEMENT_30_SECONDS_ID True", output.ToString());
-        Assert.Contains("1. local-player " + (int)(PlayerPrefs.GetFloat("BestTime") * 1000), output.ToString());
+        Assert.Contains("ReportScore LEADERBOARD_BEST_TIME_ID " + (int)(PlayerPrefs.GetFloat("BestTime") * 1000) + " True", output.ToString());
+        Assert.Contains("1. local-player", output.ToString());
         Assert.Equal("RANK 1", PlayerPrefs.GetString("pakoforever_best_time_rank"));
         Run("click GameManager.SignOut", "press Escape", "click GameManager.GameOver", "wait 1.3");
         Assert.Equal(1, Count(output.ToString(), "ReportScore"));
@@ -329,7 +330,10 @@ public class JobTests : IDisposable
         Run("scene settings", "wait 0.1");
         Assert.False(PlayerPrefs.HasKey("FirstBootDone"));
         Assert.NotNull(Find("MainMenu"));
+        Assert.Null(Find("BustedTitle"));
         Assert.Equal(0, Time.timeScale);
+        Run("press Space", "wait 1");
+        Assert.Equal("00:01.00", Text("Timer").text);
     }
 
     [Fact]

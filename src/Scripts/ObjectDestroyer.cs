@@ -3,7 +3,7 @@ using UnityEngine;
 // frees a pooled skid mark: deactivated, SkidPooler can lay it again
 public class ObjectDestroyer : MonoBehaviour {
 
-	public float lifetime = 4f;
+	public float lifetime = 2f;
 	float laid;
 
 	void OnEnable () {
