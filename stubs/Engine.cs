@@ -272,6 +272,7 @@ namespace UnityEngine
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
             }
+            else o.destroyed = true;
         }
 
         static void Remove(GameObject go)

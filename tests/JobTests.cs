@@ -252,8 +252,11 @@ public class JobTests : IDisposable
         StartWithoutChase();
         Run("wait 1", "hold D 1");
         Assert.True(Active("skidmark_") > 20);
+        Mesh laid = Engine.objects.Find(go => go.name == "skidmark_0").GetComponent<MeshFilter>().mesh;
         Run("wait 2.5");
         Assert.Equal(0, Active("skidmark_"));
+        Run("hold D 1");
+        Assert.False(laid);
     }
 
     [Fact]

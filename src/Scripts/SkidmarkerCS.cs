@@ -79,7 +79,7 @@ public class SkidmarkerCS : MonoBehaviour {
 
 		mesh.uv = uvs;
 
-		go.GetComponent<MeshFilter>().mesh.Clear();
+		Destroy (go.GetComponent<MeshFilter>().mesh);
 		go.GetComponent<MeshFilter> ().mesh = mesh;
 		go.SetActive (true);
 	}
