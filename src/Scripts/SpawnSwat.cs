@@ -13,7 +13,7 @@ public class SpawnSwat : MonoBehaviour {
     void Start() {
         swatList = new List<GameObject>();
         for (int i = 0; i < maxCops; i++) {
-            GameObject mkObj = Instantiate(enemyPrefab) as GameObject;
+            GameObject mkObj = Instantiate(enemyPrefab);
             mkObj.SetActive(false);
             mkObj.name = "SWAT_" + i;
             swatList.Add(mkObj);

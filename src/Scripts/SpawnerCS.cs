@@ -14,7 +14,7 @@ public class SpawnerCS : MonoBehaviour {
     void Start() {
         mediumCops = new List<GameObject>();
         for (int i = 0; i < maxCops; i++) {
-            GameObject mkObj = Instantiate(enemyType[0]) as GameObject;
+            GameObject mkObj = Instantiate(enemyType[0]);
             mkObj.SetActive(false);
             mkObj.name = "ENEMY_" + i;
             mediumCops.Add(mkObj);

@@ -17,7 +17,7 @@ public class StagePooler : MonoBehaviour {
 		pooledObjects = new List<GameObject> ();
 
 		for (int i = 0; i < pooledAmount; i++) {
-			GameObject mkObj = Instantiate(pooledObject) as GameObject;
+			GameObject mkObj = Instantiate(pooledObject);
 			mkObj.SetActive(false);
 			pooledObjects.Add (mkObj);
 		}

@@ -41,14 +41,12 @@ public class StagePopulate : MonoBehaviour {
 		if ( alreadyDone ) return;
 
 		alreadyDone = true;
-		int counter = 0;
 
 		for (int z = -1; z < 2; z++) {
 			for (int x = -1; x < 2; x++) {
 				Tarkista (z * gridSize, x * gridSize);
 				if (vapaa) {
 					Create (z * gridSize, x * gridSize, "stage_" + z + "_" + x);
-					counter++;
 				}
 			}
 		}
@@ -77,7 +75,7 @@ public class StagePopulate : MonoBehaviour {
 		go.transform.rotation = Quaternion.identity;
 		go.transform.Rotate( Vector3.up * kulmat [Random.Range(0, kulmat.Length)] ); // allow rotation
 		go.SetActive(true);
-		go.gameObject.name = nimi;
+		go.name = nimi;
 	}
 
 	void PerObject () {

@@ -120,8 +120,7 @@ public class CopAI : MonoBehaviour
         wantedEuler = lookRot.eulerAngles;
         wantedEuler.x = 0;
         wantedEuler.z = 0;
-        float x = wantedEuler.y;
-        wantedEuler.y = x + vaisto;
+        wantedEuler.y += vaisto;
         lookRot = Quaternion.Euler(wantedEuler);
         transform.rotation = Quaternion.Slerp(transform.rotation, lookRot, Time.deltaTime * rotSpeed*rotModifier);
 

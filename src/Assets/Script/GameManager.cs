@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour
                 msgRight.fontSize = 28;
             }
         }
-        msg.text = string.Empty + formattedTime;
+        msg.text = formattedTime;
         ScreenOrientation();
         Developer();
         if (enemyIsClose)
@@ -285,10 +285,7 @@ public class GameManager : MonoBehaviour
         }
         if (GPManager.Instance != null)
         {
-            int ms = (int)(myTime * 1000);
-            string msStr = ms.ToString();
-            long msLong = long.Parse(msStr);
-            GPManager.Instance.ReportScore("LEADERBOARD_BEST_TIME_ID", msLong);
+            GPManager.Instance.ReportScore("LEADERBOARD_BEST_TIME_ID", (int)(myTime * 1000));
         }
         if (myTime >= 180.0f)
         {
@@ -421,11 +418,8 @@ public class GameManager : MonoBehaviour
         }
         string secStr = totalStr.Substring(0, totalStr.Length - 2);
         int sec;
-        if (int.TryParse(secStr, out sec))
-        {
-            sec = int.Parse(secStr);
-        }
-        int min = (int)(Mathf.Floor(sec / 60)); //minuues
+        int.TryParse(secStr, out sec);
+        int min = sec / 60; //minutes
         sec = sec % 60;                                 //seconds
         secStr = string.Empty + sec;
         if (sec < 10)
