@@ -14,9 +14,9 @@ public class StagePopulate : MonoBehaviour {
 		if ( GameManager.Instance.gameOver ) return ;
 
 		Vector3 direction = GameManager.Instance.playerPos() - transform.position;
-   		float distanceToEnemy = direction.sqrMagnitude;
+   		float distanceToPlayer = direction.sqrMagnitude;
    		float maxDistance = 2f * gridSize;
-      	if (distanceToEnemy > maxDistance * maxDistance) {
+      	if (distanceToPlayer > maxDistance * maxDistance) {
 	      	Destroy ();
       	}
 
